@@ -1,0 +1,7 @@
+namespace TallaVio.Server
+{
+    public interface IServer
+    {
+        void RegistrationProcessComplete();
+    }
+}

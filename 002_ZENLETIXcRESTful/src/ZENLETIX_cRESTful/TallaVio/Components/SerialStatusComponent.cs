@@ -1,0 +1,8 @@
+using System;
+
+
+namespace TallaVio.Components
+{
+    public class SerialStatusComponent : GenericStatusComponent<String>
+    { }
+}
