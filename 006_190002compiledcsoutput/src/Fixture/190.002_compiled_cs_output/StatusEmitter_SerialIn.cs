@@ -205,7 +205,7 @@ namespace UserModule_DORVERO
                 } 
             
             __context__.SourceCodeLine = 133;
-            COMPONENT . Configure ( (int)CWSSERVERID.Value, CWSPATHSEGMENT .ToString()) ; 
+            COMPONENT . Configure ( (ushort)CWSSERVERID.Value, CWSPATHSEGMENT .ToString()) ; 
             __context__.SourceCodeLine = 135;
             ISREADY = (ushort) ( 1 ) ; 
             
