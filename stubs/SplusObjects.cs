@@ -177,14 +177,15 @@ namespace Crestron.Logos.SplusObjects
         public List<InputChangeHandlerWrapper> OnDigitalRelease { get; private set; }
 
         public DigitalInput(uint number, SplusObject owner)
-            : this(number, number + 1, owner)
-        { }
-
-        public DigitalInput(uint number, uint arrayBase, SplusObject owner)
         {
-            ArrayIndex = number - arrayBase + 1;
             OnDigitalPush = new List<InputChangeHandlerWrapper>();
             OnDigitalRelease = new List<InputChangeHandlerWrapper>();
+        }
+
+        public DigitalInput(uint number, uint arrayBase, SplusObject owner)
+            : this(number, owner)
+        {
+            ArrayIndex = number - arrayBase + 1;
         }
     }
 
