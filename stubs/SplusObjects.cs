@@ -229,14 +229,16 @@ namespace Crestron.Logos.SplusObjects
     }
 
     // Outputs: every value set is told to the host's listener.
-    public class DigitalOutput
+    public abstract class UShortOutput
     {
+        private readonly String myKind;
         private readonly uint myNumber;
         private readonly SplusObject myOwner;
         private ushort myValue;
 
-        public DigitalOutput(uint number, SplusObject owner)
+        protected UShortOutput(String kind, uint number, SplusObject owner)
         {
+            myKind = kind;
             myNumber = number;
             myOwner = owner;
         }
@@ -244,27 +246,22 @@ namespace Crestron.Logos.SplusObjects
         public ushort Value
         {
             get { return myValue; }
-            set { myValue = value; myOwner.OutputChanged("digital", myNumber, value); }
+            set { myValue = value; myOwner.OutputChanged(myKind, myNumber, value); }
         }
     }
 
-    public class AnalogOutput
+    public class DigitalOutput : UShortOutput
     {
-        private readonly uint myNumber;
-        private readonly SplusObject myOwner;
-        private ushort myValue;
+        public DigitalOutput(uint number, SplusObject owner)
+            : base("digital", number, owner)
+        { }
+    }
 
+    public class AnalogOutput : UShortOutput
+    {
         public AnalogOutput(uint number, SplusObject owner)
-        {
-            myNumber = number;
-            myOwner = owner;
-        }
-
-        public ushort Value
-        {
-            get { return myValue; }
-            set { myValue = value; myOwner.OutputChanged("analog", myNumber, value); }
-        }
+            : base("analog", number, owner)
+        { }
     }
 
     public class StringOutput
