@@ -43,6 +43,7 @@ namespace ZENLETIX.cRESTful.Tests
 
             program.AssertPayload(@"{""levels"":{""volume"":40,""bass"":3},""lights"":{""power"":1,""occupied"":0},
                 ""display"":{""source"":""HDMI 1"",""title"":""News""},""unnamed"":{""named"":9}}", program.Answer("GET", "api/All"));
+            program.AssertPayload("{}", program.Answer("GET", "api2/All"));
         }
 
         [Fact]

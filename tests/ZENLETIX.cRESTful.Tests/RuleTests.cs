@@ -29,7 +29,6 @@ namespace ZENLETIX.cRESTful.Tests
             Assert.Equal("Payload is Invalid: ", Error("POST", "api/lights", "null"));
             Assert.StartsWith("Unexpected end", Error("POST", "api/lights", "{bad"));
             Assert.Equal("PUT is not Allowed!", Error("PUT", "api/lights", "{}"));
-            Assert.Contains("'2'", Error("GET", "api2/All", null));
         }
 
         [Fact]

@@ -202,7 +202,10 @@ namespace TallaVio
 
         public static Dictionary<string, Dictionary<string, object>> GetStatusPoints(ushort ServerID)
         {
-            return StatusControlPoints[ServerID];
+            if (StatusControlPoints.ContainsKey(ServerID))
+                return StatusControlPoints[ServerID];
+            else
+                return new Dictionary<string, Dictionary<string, object>>();
         }
 
         public static void UpdateStatusPoint(IModel Model, string Name, object Value)
