@@ -26,17 +26,17 @@ namespace UserModule_ZENLETIX_CRESTFUL_ANALOG_STATUS
             try
             {
                 SplusExecutionContext __context__ = SplusThreadStartCode(__SignalEventArg__);
-                ushort __context_lineNumber__ = 0;
+                ushort I = 0;
                 __context__.SourceCodeLine = 102;
                 if ( Functions.TestForTrue  ( ( ISREADY)  ) ) 
                     { 
                     __context__.SourceCodeLine = 104;
-                    __context_lineNumber__ = (ushort) ( Functions.GetLastModifiedArrayIndex( __SignalEventArg__ ) ) ; 
+                    I = (ushort) ( Functions.GetLastModifiedArrayIndex( __SignalEventArg__ ) ) ; 
                     __context__.SourceCodeLine = 106;
-                    if ( Functions.TestForTrue  ( ( Functions.BoolToInt ( Functions.TestForTrue ( IsSignalDefined( STATUSPOINTVALUE[ __context_lineNumber__ ] )  ) && Functions.TestForTrue ( Functions.Length( STATUSPOINTVALUENAME[ __context_lineNumber__ ] ) ) ) )  ) ) 
+                    if ( Functions.TestForTrue  ( ( Functions.BoolToInt ( Functions.TestForTrue ( IsSignalDefined( STATUSPOINTVALUE[ I ] )  ) && Functions.TestForTrue ( Functions.Length( STATUSPOINTVALUENAME[ I ] ) ) ) )  ) ) 
                         { 
                         __context__.SourceCodeLine = 108;
-                        ((TallaVio.Components.GenericStatusComponent<ushort>)COMPONENT ).SetPointValue( STATUSPOINTVALUENAME[ __context_lineNumber__ ].ToString() , (ushort) ( STATUSPOINTVALUE[ __context_lineNumber__ ].UshortValue )) ; 
+                        ((TallaVio.Components.GenericStatusComponent<ushort>)COMPONENT ).SetPointValue( STATUSPOINTVALUENAME[ I ].ToString() , (ushort) ( STATUSPOINTVALUE[ I ].UshortValue )) ; 
                         } 
                     
                     } 

@@ -4,9 +4,9 @@ using Crestron.Logos.SplusLibrary;
 using Crestron.Logos.SplusObjects;
 using Crestron.SimplSharp;
 
-namespace UserModule_PRILEDEX
+namespace UserModule_ZENLETIX_CRESTFUL_SERIAL_CONTROL
 {
-    public class UserModuleClass_PRILEDEX : SplusObject
+    public class UserModuleClass_ZENLETIX_CRESTFUL_SERIAL_CONTROL : SplusObject
     {
         static CCriticalSection g_criticalSection = new CCriticalSection();
         
@@ -126,7 +126,7 @@ namespace UserModule_PRILEDEX
 		}
 		
 		
-        public UserModuleClass_PRILEDEX (string InstanceName, string ReferenceID, Crestron.Logos.SplusObjects.CrestronStringEncoding nEncodingType) : base(InstanceName, ReferenceID, nEncodingType) {}
+        public UserModuleClass_ZENLETIX_CRESTFUL_SERIAL_CONTROL (string InstanceName, string ReferenceID, Crestron.Logos.SplusObjects.CrestronStringEncoding nEncodingType) : base(InstanceName, ReferenceID, nEncodingType) {}
         
         
         SplusNVRAM _SplusNVRAM = null;

@@ -2,13 +2,13 @@ using System;
 using Crestron.Logos.SplusLibrary;
 using Crestron.Logos.SplusObjects;
 
-namespace UserModule_DORVERO
+namespace UserModule_ZENLETIX_CRESTFUL_SERIAL_STATUS
 {
     
     /// <summary>
-    /// UserModuleClass_DORVERO
+    /// UserModuleClass_ZENLETIX_CRESTFUL_SERIAL_STATUS
     /// </summary>
-    public class UserModuleClass_DORVERO : Crestron.Logos.SplusObjects.SplusObject
+    public class UserModuleClass_ZENLETIX_CRESTFUL_SERIAL_STATUS : Crestron.Logos.SplusObjects.SplusObject
     {
         static Crestron.SimplSharp.CCriticalSection g_criticalSection = new Crestron.SimplSharp.CCriticalSection();
         
@@ -258,7 +258,7 @@ namespace UserModule_DORVERO
     }
     
     
-    public UserModuleClass_DORVERO ( string InstanceName, string ReferenceID, Crestron.Logos.SplusObjects.CrestronStringEncoding nEncodingType ) : base( InstanceName, ReferenceID, nEncodingType ) {}
+    public UserModuleClass_ZENLETIX_CRESTFUL_SERIAL_STATUS ( string InstanceName, string ReferenceID, Crestron.Logos.SplusObjects.CrestronStringEncoding nEncodingType ) : base( InstanceName, ReferenceID, nEncodingType ) {}
     
     public int IsNull( object obj )
     {

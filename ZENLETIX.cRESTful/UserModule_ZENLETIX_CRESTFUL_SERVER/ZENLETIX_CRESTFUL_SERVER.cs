@@ -5,9 +5,9 @@ using Crestron.Logos.SplusObjects;
 using Crestron.SimplSharp;
 using TallaVio;
 
-namespace UserModule_SELRIVIK
+namespace UserModule_ZENLETIX_CRESTFUL_SERVER
 {
-    public class UserModuleClass_SELRIVIK : SplusObject
+    public class UserModuleClass_ZENLETIX_CRESTFUL_SERVER : SplusObject
     {
         static CCriticalSection g_criticalSection = new CCriticalSection();
         
@@ -26,7 +26,7 @@ namespace UserModule_SELRIVIK
         Crestron.Logos.SplusObjects.UShortParameter CWSSERVERID;
         Crestron.Logos.SplusObjects.StringParameter CWSROOTPATHSEGMENT;
         TallaVio.Server.CwsServer SERVER;
-        UserModuleClass_SELRIVIK.SplusNVRAM _SplusNVRAM = null;
+        UserModuleClass_ZENLETIX_CRESTFUL_SERVER.SplusNVRAM _SplusNVRAM = null;
         
         
         
@@ -240,7 +240,7 @@ object ENABLE_OnRelease_1 ( Object __EventInfo__ )
         
     }
     
-    public UserModuleClass_SELRIVIK ( string InstanceName, string ReferenceID, Crestron.Logos.SplusObjects.CrestronStringEncoding nEncodingType ) : base( InstanceName, ReferenceID, nEncodingType ) {}
+    public UserModuleClass_ZENLETIX_CRESTFUL_SERVER ( string InstanceName, string ReferenceID, Crestron.Logos.SplusObjects.CrestronStringEncoding nEncodingType ) : base( InstanceName, ReferenceID, nEncodingType ) {}
     
     
     public int IsNull ( object obj )

@@ -38,9 +38,9 @@ namespace ZENLETIX.cRESTful.Tests
             Example.SampleProgram.Load(Program);
             Program.Load<UserModule_ZENLETIX_CRESTFUL_ANALOG_STATUS.UserModuleClass_ZENLETIX_CRESTFUL_ANALOG_STATUS>("unnamed",
                 new Dictionary<uint, string> { [10] = "1", [11] = "unnamed", [12] = "named" }, 1, 2);
-            Program.Load<UserModule_SELRIVIK.UserModuleClass_SELRIVIK>("server2",
+            Program.Load<UserModule_ZENLETIX_CRESTFUL_SERVER.UserModuleClass_ZENLETIX_CRESTFUL_SERVER>("server2",
                 new Dictionary<uint, string> { [10] = "2", [11] = "api2" }, 1, 2);
-            Program.Load<UserModule_PRILEDEX.UserModuleClass_PRILEDEX>("display2",
+            Program.Load<UserModule_ZENLETIX_CRESTFUL_SERIAL_CONTROL.UserModuleClass_ZENLETIX_CRESTFUL_SERIAL_CONTROL>("display2",
                 new Dictionary<uint, string> { [10] = "2", [11] = "display", [12] = "title" }, 1);
 
             var dimmer = new AnalogControlComponent();
