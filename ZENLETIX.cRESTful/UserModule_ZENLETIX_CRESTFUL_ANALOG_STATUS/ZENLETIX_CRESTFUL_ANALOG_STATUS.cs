@@ -36,7 +36,7 @@ namespace UserModule_ZENLETIX_CRESTFUL_ANALOG_STATUS
                     if ( Functions.TestForTrue  ( ( Functions.BoolToInt ( Functions.TestForTrue ( IsSignalDefined( STATUSPOINTVALUE[ I ] )  ) && Functions.TestForTrue ( Functions.Length( STATUSPOINTVALUENAME[ I ] ) ) ) )  ) ) 
                         { 
                         __context__.SourceCodeLine = 108;
-                        ((TallaVio.Components.GenericStatusComponent<ushort>)COMPONENT ).SetPointValue( STATUSPOINTVALUENAME[ I ].ToString() , (ushort) ( STATUSPOINTVALUE[ I ].UshortValue )) ; 
+                        COMPONENT.SetPointValue( STATUSPOINTVALUENAME[ I ].ToString() , STATUSPOINTVALUE[ I ].UshortValue) ; 
                         } 
                     
                     } 
@@ -59,31 +59,31 @@ namespace UserModule_ZENLETIX_CRESTFUL_ANALOG_STATUS
         {
             SplusExecutionContext __context__ = SplusFunctionMainStartCode();
             __context__.SourceCodeLine = 121;
-            ISREADY = (ushort) ( 0 ) ; 
+            ISREADY = 0 ; 
             __context__.SourceCodeLine = 122;
             WaitForInitializationComplete ( ) ; 
             __context__.SourceCodeLine = 124;
-            ushort __FN_FORSTART_VAL__1 = (ushort) ( 1 ) ;
+            ushort __FN_FORSTART_VAL__1 = 1 ;
             ushort __FN_FOREND_VAL__1 = (ushort)CWSSERVERID__Parameter__; 
-            int __FN_FORSTEP_VAL__1 = (int)1; 
+            int __FN_FORSTEP_VAL__1 = 1; 
             for ( READIDX  = __FN_FORSTART_VAL__1; (__FN_FORSTEP_VAL__1 > 0)  ? ( (READIDX  >= __FN_FORSTART_VAL__1) && (READIDX  <= __FN_FOREND_VAL__1) ) : ( (READIDX  <= __FN_FORSTART_VAL__1) && (READIDX  >= __FN_FOREND_VAL__1) ) ; READIDX  += (ushort)__FN_FORSTEP_VAL__1) 
                 { 
                 __context__.SourceCodeLine = 126;
                 if ( Functions.TestForTrue  ( ( Functions.BoolToInt ( Functions.TestForTrue ( IsSignalDefined( STATUSPOINTVALUE[ READIDX ] )  ) && Functions.TestForTrue ( Functions.Length( STATUSPOINTVALUENAME[ READIDX ] ) ) ) )  ) ) 
                     { 
                     __context__.SourceCodeLine = 128;
-                    ((TallaVio.Components.GenericStatusComponent<ushort>)COMPONENT ).AddPointName( STATUSPOINTVALUENAME[ READIDX ].ToString()) ; 
+                    COMPONENT.AddPointName( STATUSPOINTVALUENAME[ READIDX ].ToString()) ; 
                     __context__.SourceCodeLine = 129;
-                    ((TallaVio.Components.GenericStatusComponent<ushort>)COMPONENT ).SetPointValue( STATUSPOINTVALUENAME[ READIDX ].ToString() , (ushort) ( STATUSPOINTVALUE[ READIDX ].UshortValue )) ; 
+                    COMPONENT.SetPointValue( STATUSPOINTVALUENAME[ READIDX ].ToString() , STATUSPOINTVALUE[ READIDX ].UshortValue) ; 
                     } 
                 
                 __context__.SourceCodeLine = 124;
                 }
             
             __context__.SourceCodeLine = 133;
-            ((TallaVio.Components.GenericStatusComponent<ushort>)COMPONENT ).Configure( (ushort) ( CWSSERVERID .Value ), CWSPATHSEGMENT.ToString()) ; 
+            COMPONENT.Configure( CWSSERVERID .Value, CWSPATHSEGMENT.ToString()) ; 
             __context__.SourceCodeLine = 134;
-            ISREADY = (ushort) ( 1 ) ; 
+            ISREADY = 1 ; 
             
             
         }

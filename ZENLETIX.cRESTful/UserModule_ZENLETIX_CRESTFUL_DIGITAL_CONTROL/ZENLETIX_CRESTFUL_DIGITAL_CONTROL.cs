@@ -37,8 +37,6 @@ namespace UserModule_ZENLETIX_CRESTFUL_DIGITAL_CONTROL
             try
             {
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
-                TallaVio.Components.DigitalControlComponent __objectsender__ = ( TallaVio.Components.DigitalControlComponent ) __sender__;
-                
                 ushort I = 0;
                 
                 
@@ -46,9 +44,9 @@ namespace UserModule_ZENLETIX_CRESTFUL_DIGITAL_CONTROL
                 if ( Functions.TestForTrue  ( ( Functions.BoolToInt ( CONTROLPOINTNAME  ==  ARGS .ControlPointName ))  ) ) 
                     { 
                     __context__.SourceCodeLine = 98;
-                    ushort __FN_FOREND_VAL__1 = (ushort)( 10 ); 
-                    int __FN_FORSTEP_VAL__1 = (int)1; 
-                    for ( I  = (ushort) ( 1 ) ;
+                    ushort __FN_FOREND_VAL__1 = 10; 
+                    int __FN_FORSTEP_VAL__1 = 1; 
+                    for ( I  = 1 ;
                     (__FN_FORSTEP_VAL__1 > 0)  ? ( (I  >= __FN_FORSTEP_VAL__1) && (I  <= __FN_FOREND_VAL__1) ) : ( (I  <= __FN_FORSTEP_VAL__1) && (I  >= __FN_FOREND_VAL__1) ) ; 
                     I  += (ushort)__FN_FORSTEP_VAL__1) 
                         { 
@@ -59,7 +57,7 @@ namespace UserModule_ZENLETIX_CRESTFUL_DIGITAL_CONTROL
                             if ( Functions.TestForTrue  ( ( Functions.BoolToInt ( CONTROLPOINTVALUE[ I ]  ==  ARGS .Value ))  ) ) 
                                 { 
                                 __context__.SourceCodeLine = 104;
-                                Functions.Pulse ( (ushort)( 5 ), CONTROLPOINTTRIGGER[ I ] ) ; 
+                                Functions.Pulse ( 5, CONTROLPOINTTRIGGER[ I ] ) ; 
                                 } 
                             
                             } 
@@ -116,7 +114,7 @@ namespace UserModule_ZENLETIX_CRESTFUL_DIGITAL_CONTROL
         CONTROLPOINTTRIGGER = new InOutArray<DigitalOutput>( CWSSERVERID__Parameter__, this );
         for( uint i = 0; i < CWSSERVERID__Parameter__; i++ )
         {
-            CONTROLPOINTTRIGGER[i+1] = new DigitalOutput( ((uint)(CONTROLPOINTTRIGGER__DigitalOutput__ + i)), this );
+            CONTROLPOINTTRIGGER[i+1] = new DigitalOutput( CONTROLPOINTTRIGGER__DigitalOutput__ + i, this );
             m_DigitalOutputList.Add( CONTROLPOINTTRIGGER__DigitalOutput__ + i, CONTROLPOINTTRIGGER[i+1] );
         }
         

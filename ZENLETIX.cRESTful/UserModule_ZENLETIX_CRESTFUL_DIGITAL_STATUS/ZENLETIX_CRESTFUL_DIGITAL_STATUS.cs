@@ -47,7 +47,7 @@ namespace UserModule_ZENLETIX_CRESTFUL_DIGITAL_STATUS
                     if ( Functions.TestForTrue  ( ( Functions.BoolToInt ( Functions.TestForTrue ( ( IsSignalDefined( STATUSPOINTVALUE[ @__SPLS_TMPVAR__SIGIND__0__ ] ))  ) &&Functions.TestForTrue ( ( Functions.Length( STATUSPOINTVALUENAME[ @__SPLS_TMPVAR__SIGIND__0__ ] ))  ) ) )  ) ) 
                         {
                         __context__.SourceCodeLine = 107;
-                        ((TallaVio.Components.GenericStatusComponent<ushort>)COMPONENT).SetPointValue( (string)(STATUSPOINTVALUENAME[ @__SPLS_TMPVAR__SIGIND__0__ ].ToString()), (ushort)(STATUSPOINTVALUE[ @__SPLS_TMPVAR__SIGIND__0__ ].Value)) ; 
+                        COMPONENT.SetPointValue( STATUSPOINTVALUENAME[ @__SPLS_TMPVAR__SIGIND__0__ ].ToString(), STATUSPOINTVALUE[ @__SPLS_TMPVAR__SIGIND__0__ ].Value) ; 
                         }
                     
                     }
@@ -84,7 +84,7 @@ namespace UserModule_ZENLETIX_CRESTFUL_DIGITAL_STATUS
                 if ( Functions.TestForTrue  ( ( Functions.BoolToInt ( Functions.TestForTrue ( ( IsSignalDefined( STATUSPOINTVALUE[ @__SPLS_TMPVAR__SIGIND__0__ ] ))  ) &&Functions.TestForTrue ( ( Functions.Length( STATUSPOINTVALUENAME[ @__SPLS_TMPVAR__SIGIND__0__ ] ))  ) ) )  ) ) 
                     {
                     __context__.SourceCodeLine = 121;
-                    ((TallaVio.Components.GenericStatusComponent<ushort>)COMPONENT).SetPointValue( (string)(STATUSPOINTVALUENAME[ @__SPLS_TMPVAR__SIGIND__0__ ].ToString()), (ushort)(STATUSPOINTVALUE[ @__SPLS_TMPVAR__SIGIND__0__ ].Value)) ; 
+                    COMPONENT.SetPointValue( STATUSPOINTVALUENAME[ @__SPLS_TMPVAR__SIGIND__0__ ].ToString(), STATUSPOINTVALUE[ @__SPLS_TMPVAR__SIGIND__0__ ].Value) ; 
                     }
                 
                 }
@@ -112,31 +112,31 @@ public override object FunctionMain (  object __obj__ )
             
             
             __context__.SourceCodeLine = 133;
-            ISREADY = (ushort) ( 0 ) ; 
+            ISREADY = 0 ; 
             __context__.SourceCodeLine = 134;
             WaitForInitializationComplete ( ) ; 
             __context__.SourceCodeLine = 136;
-            ushort __FN_FORSTART_VAL__1 = (ushort) ( 1 ) ;
-            ushort __FN_FOREND_VAL__1 = (ushort)10;
-            int __FN_FORSTEP_VAL__1 = (int)1;
+            ushort __FN_FORSTART_VAL__1 = 1 ;
+            ushort __FN_FOREND_VAL__1 = 10;
+            int __FN_FORSTEP_VAL__1 = 1;
             for ( ICOUNTER  = __FN_FORSTART_VAL__1; (__FN_FORSTEP_VAL__1 > 0)  ? ( (ICOUNTER  >= __FN_FORSTART_VAL__1) && (ICOUNTER  <= __FN_FOREND_VAL__1) ) : ( (ICOUNTER  <= __FN_FORSTART_VAL__1) && (ICOUNTER  >= __FN_FOREND_VAL__1) ) ; ICOUNTER  += (ushort)__FN_FORSTEP_VAL__1) 
                 {
                 __context__.SourceCodeLine = 138;
                 if ( Functions.TestForTrue  ( ( Functions.BoolToInt ( Functions.TestForTrue ( ( IsSignalDefined( STATUSPOINTVALUE[ ICOUNTER ] ))  ) &&Functions.TestForTrue ( ( Functions.Length( STATUSPOINTVALUENAME[ ICOUNTER ] ))  ) ) )  ) ) 
                     {
                     __context__.SourceCodeLine = 140;
-                    ((TallaVio.Components.GenericStatusComponent<ushort>)COMPONENT).AddPointName( (string)(STATUSPOINTVALUENAME[ ICOUNTER ].ToString())) ; 
+                    COMPONENT.AddPointName( STATUSPOINTVALUENAME[ ICOUNTER ].ToString()) ; 
                     __context__.SourceCodeLine = 141;
-                    ((TallaVio.Components.GenericStatusComponent<ushort>)COMPONENT).SetPointValue( (string)(STATUSPOINTVALUENAME[ ICOUNTER ].ToString()), (ushort)(STATUSPOINTVALUE[ ICOUNTER ].Value)) ; 
+                    COMPONENT.SetPointValue( STATUSPOINTVALUENAME[ ICOUNTER ].ToString(), STATUSPOINTVALUE[ ICOUNTER ].Value) ; 
                     }
                 
                 __context__.SourceCodeLine = 136;
                 }
             
             __context__.SourceCodeLine = 145;
-            ((TallaVio.Components.GenericStatusComponent<ushort>)COMPONENT).Configure( (ushort)(CWSSERVERID.Value), (string)(CWSPATHSEGMENT .ToString())) ; 
+            COMPONENT.Configure( CWSSERVERID.Value, CWSPATHSEGMENT .ToString()) ; 
             __context__.SourceCodeLine = 146;
-            ISREADY = (ushort) ( 1 ) ; 
+            ISREADY = 1 ; 
             
             
         }

@@ -28,9 +28,9 @@ namespace UserModule_ZENLETIX_CRESTFUL_SERIAL_CONTROL
 			try
 			{
 				{
-					ushort __FN_FOREND_VAL__1 = (ushort)( 10 ) ; 
-					int __FN_FORSTEP_VAL__1 = (int)1 ; 
-					for ( uint cpIndex = (uint)( 1 ) ; (__FN_FORSTEP_VAL__1 > 0)  ? ( cpIndex  <= __FN_FOREND_VAL__1 ) : ( cpIndex  >= __FN_FOREND_VAL__1 ) ; cpIndex  += (uint)( __FN_FORSTEP_VAL__1 )) 
+					ushort __FN_FOREND_VAL__1 = 10 ; 
+					int __FN_FORSTEP_VAL__1 = 1 ; 
+					for ( uint cpIndex = 1 ; (__FN_FORSTEP_VAL__1 > 0)  ? ( cpIndex  <= __FN_FOREND_VAL__1 ) : ( cpIndex  >= __FN_FOREND_VAL__1 ) ; cpIndex  += (uint)( __FN_FORSTEP_VAL__1 )) 
 					{
 						if ( Functions.TestForTrue  ( ( Functions.BoolToInt ( (Functions.TestForTrue ( IsSignalDefined( CONTROLPOINTCHANGE[cpIndex] ) ) && Functions.TestForTrue ( Functions.Length( CONTROLPOINTNAME[cpIndex] ) ) ) ))  ) ) 
 						{
@@ -64,20 +64,20 @@ namespace UserModule_ZENLETIX_CRESTFUL_SERIAL_CONTROL
 				g_criticalSection.Enter( ); try { COMPONENT.OnControlRequest  += new TallaVio.EventArguments.StringEventHandler( ONCONTROLREQUEST ); }
 				finally { g_criticalSection.Leave( ); } ; 
 				{
-					ushort __FN_FOREND_VAL__2 = (ushort)( 10 ) ; 
-					int __FN_FORSTEP_VAL__2 = (int)1 ; 
-					for ( uint cpIndex = (uint)( 1 ) ; (__FN_FORSTEP_VAL__2 > 0)  ? ( cpIndex  <= __FN_FOREND_VAL__2 ) : ( cpIndex  >= __FN_FOREND_VAL__2 ) ; cpIndex  += (uint)( __FN_FORSTEP_VAL__2 )) 
+					ushort __FN_FOREND_VAL__2 = 10 ; 
+					int __FN_FORSTEP_VAL__2 = 1 ; 
+					for ( uint cpIndex = 1 ; (__FN_FORSTEP_VAL__2 > 0)  ? ( cpIndex  <= __FN_FOREND_VAL__2 ) : ( cpIndex  >= __FN_FOREND_VAL__2 ) ; cpIndex  += (uint)( __FN_FORSTEP_VAL__2 )) 
 					{
 						if ( Functions.TestForTrue  ( ( Functions.BoolToInt ( (Functions.TestForTrue ( IsSignalDefined( CONTROLPOINTCHANGE[cpIndex] ) ) && Functions.TestForTrue ( Functions.Length( CONTROLPOINTNAME[cpIndex] ) ) ) ))  ) ) 
 						{
-							( (TallaVio.Components.GenericControlComponent<String>) COMPONENT ) . AddPointName( CONTROLPOINTNAME[ cpIndex ] .ToString() ) ; 
+							COMPONENT . AddPointName( CONTROLPOINTNAME[ cpIndex ] .ToString() ) ; 
 						} 
 						
 					}
 					
 				}
 				
-				( (TallaVio.Components.GenericControlComponent<String>) COMPONENT ) . Configure( (ushort)( CWSSERVERID  .Value ), CWSPATHSEGMENT .ToString() ) ; 
+				COMPONENT . Configure( CWSSERVERID  .Value, CWSPATHSEGMENT .ToString() ) ; 
 				
 				
 			}

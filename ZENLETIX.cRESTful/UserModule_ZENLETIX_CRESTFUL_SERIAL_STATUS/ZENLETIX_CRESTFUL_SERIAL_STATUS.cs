@@ -182,13 +182,13 @@ namespace UserModule_ZENLETIX_CRESTFUL_SERIAL_STATUS
             
             
             __context__.SourceCodeLine = 121;
-            ISREADY = (ushort) ( 0 ) ; 
+            ISREADY = 0 ; 
             __context__.SourceCodeLine = 122;
             WaitForInitializationComplete ( ) ; 
             __context__.SourceCodeLine = 124;
-            ushort __FN_FORSTART_VAL__1 = (ushort) ( 1 ) ;
-            ushort __FN_FOREND_VAL__1 = (ushort)10; 
-            int __FN_FORSTEP_VAL__1 = (int)1; 
+            ushort __FN_FORSTART_VAL__1 = 1 ;
+            ushort __FN_FOREND_VAL__1 = 10; 
+            int __FN_FORSTEP_VAL__1 = 1; 
             for ( I  = __FN_FORSTART_VAL__1; (__FN_FORSTEP_VAL__1 > 0)  ? ( (I  >= __FN_FORSTART_VAL__1) && (I  <= __FN_FOREND_VAL__1) ) : ( (I  <= __FN_FORSTART_VAL__1) && (I  >= __FN_FOREND_VAL__1) ) ; I  += (ushort)__FN_FORSTEP_VAL__1) 
                 { 
                 __context__.SourceCodeLine = 126;
@@ -205,9 +205,9 @@ namespace UserModule_ZENLETIX_CRESTFUL_SERIAL_STATUS
                 } 
             
             __context__.SourceCodeLine = 133;
-            COMPONENT . Configure ( (ushort)CWSSERVERID.Value, CWSPATHSEGMENT .ToString()) ; 
+            COMPONENT . Configure ( CWSSERVERID.Value, CWSPATHSEGMENT .ToString()) ; 
             __context__.SourceCodeLine = 135;
-            ISREADY = (ushort) ( 1 ) ; 
+            ISREADY = 1 ; 
             
             
         }

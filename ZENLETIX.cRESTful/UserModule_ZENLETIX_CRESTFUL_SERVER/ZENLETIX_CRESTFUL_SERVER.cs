@@ -32,7 +32,6 @@ namespace UserModule_ZENLETIX_CRESTFUL_SERVER
         
         public void ONDEBUG(object __sender__, TallaVio.EventArguments.StringEventArgs ARGS)
         {
-            TallaVio.Server.CwsServer SERVER = (TallaVio.Server.CwsServer)__sender__;
             try
             {
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
@@ -41,7 +40,7 @@ namespace UserModule_ZENLETIX_CRESTFUL_SERVER
                 if ( Functions.TestForTrue  ( ( DEBUG  .Value)  ) ) 
                     { 
                     __context__.SourceCodeLine = 99;
-                    Trace( "{0}" ,  (object)(ARGS .Value) ) ; 
+                    Trace( "{0}" ,  ARGS .Value ) ; 
                     } 
                 
                 
@@ -60,12 +59,11 @@ namespace UserModule_ZENLETIX_CRESTFUL_SERVER
         
     public void ONREGISTRATIONCHANGE ( object __sender__, TallaVio.EventArguments.UInt16EventArgs ARGS )
     {
-        TallaVio.Server.CwsServer SERVER = (TallaVio.Server.CwsServer)__sender__;
         try
         {
             SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
             __context__.SourceCodeLine = 104;
-            IS_REGISTERED  .Value = (ushort) ( ARGS .Value ) ; 
+            IS_REGISTERED  .Value = ARGS .Value ; 
             
             
         }
@@ -83,12 +81,11 @@ namespace UserModule_ZENLETIX_CRESTFUL_SERVER
     
     public void ONMODULECOUNTCHANGE ( object __sender__, TallaVio.EventArguments.UInt16EventArgs ARGS )
     {
-        TallaVio.Server.CwsServer SERVER = (TallaVio.Server.CwsServer)__sender__;
         try
         {
             SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
             __context__.SourceCodeLine = 109;
-            MODULECOUNT  .Value = (ushort) ( ARGS .Value ) ; 
+            MODULECOUNT  .Value = ARGS .Value ; 
             
             
         }
@@ -115,7 +112,7 @@ object ENABLE_OnPush_0 ( Object __EventInfo__ )
         SplusExecutionContext __context__ = SplusThreadStartCode(__SignalEventArgs__);
         __context__.SourceCodeLine = 118;
         
-        SERVER.Enable( (ushort) ( 1 )) ;
+        SERVER.Enable( 1 ) ;
         
         
     }
@@ -145,7 +142,7 @@ object ENABLE_OnRelease_1 ( Object __EventInfo__ )
         SplusExecutionContext __context__ = SplusThreadStartCode(__SignalEventArgs__);
         __context__.SourceCodeLine = 122;
         
-        SERVER.Enable( (ushort) ( 0 )) ;
+        SERVER.Enable( 0 ) ;
         
         
     }
@@ -189,7 +186,7 @@ object ENABLE_OnRelease_1 ( Object __EventInfo__ )
                 finally{ g_criticalSection.Leave();}  ; 
             __context__.SourceCodeLine = 138;
             
-            SERVER.Configure( (ushort) (CWSSERVERID  .Value), (string) (CWSROOTPATHSEGMENT .ToString())) ; 
+            SERVER.Configure( CWSSERVERID  .Value, CWSROOTPATHSEGMENT .ToString()) ; 
             
             
             }

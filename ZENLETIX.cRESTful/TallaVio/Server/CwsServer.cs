@@ -127,7 +127,7 @@ namespace TallaVio.Server
                             //both routes will be made and respond the same.
 
                             //Optional
-                            myRouteObj = new HttpCwsRoute(String.Format("{0}", item))
+                            myRouteObj = new HttpCwsRoute(item)
                             {
                                 Name = String.Format("{0}.{1}.{2}", CWSRootPathSegment, item, "All"),
                                 RouteHandler = router
@@ -138,7 +138,7 @@ namespace TallaVio.Server
                                 myServer.AddRoute(myRouteObj);
                             }
 
-                            myRouteObj = new HttpCwsRoute(String.Format("{0}", item) + "/{sp}")
+                            myRouteObj = new HttpCwsRoute(item + "/{sp}")
                             {
                                 Name = String.Format("{0}.{1}.{2}", CWSRootPathSegment, item, "Individual"),
                                 RouteHandler = router
@@ -203,7 +203,7 @@ namespace TallaVio.Server
                         }
                         else
                         {
-                            throw new Exception(String.Format("Failed to get StatusPointName!"));
+                            throw new Exception("Failed to get StatusPointName!");
                         }
                     }
                     else
@@ -234,7 +234,7 @@ namespace TallaVio.Server
 
                         context.Request.InputStream.Read(data, 0, data.Length);
 
-                        var rzQuery = (Dictionary<string, object>)Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, object>>(Encoding.Default.GetString(data, 0, data.Length));
+                        var rzQuery = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, object>>(Encoding.Default.GetString(data, 0, data.Length));
 
                         if (rzQuery != null)
                         {
@@ -254,7 +254,7 @@ namespace TallaVio.Server
                     }
                     else
                     {
-                        throw new Exception(String.Format("Not Content Found"));
+                        throw new Exception("Not Content Found");
                     }
 
                 }
