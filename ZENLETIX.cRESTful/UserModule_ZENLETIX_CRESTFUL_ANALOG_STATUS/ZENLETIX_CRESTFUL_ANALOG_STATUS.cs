@@ -64,7 +64,7 @@ namespace UserModule_ZENLETIX_CRESTFUL_ANALOG_STATUS
             WaitForInitializationComplete ( ) ; 
             __context__.SourceCodeLine = 124;
             ushort __FN_FORSTART_VAL__1 = 1 ;
-            ushort __FN_FOREND_VAL__1 = (ushort)CWSSERVERID__Parameter__; 
+            ushort __FN_FOREND_VAL__1 = 10; 
             int __FN_FORSTEP_VAL__1 = 1; 
             for ( READIDX  = __FN_FORSTART_VAL__1; (__FN_FORSTEP_VAL__1 > 0)  ? ( (READIDX  >= __FN_FORSTART_VAL__1) && (READIDX  <= __FN_FOREND_VAL__1) ) : ( (READIDX  <= __FN_FORSTART_VAL__1) && (READIDX  >= __FN_FOREND_VAL__1) ) ; READIDX  += (ushort)__FN_FORSTEP_VAL__1) 
                 { 
@@ -103,8 +103,8 @@ namespace UserModule_ZENLETIX_CRESTFUL_ANALOG_STATUS
         _SplusNVRAM = new SplusNVRAM( this );
         uint i = 0;
         
-        STATUSPOINTVALUE = new InOutArray<AnalogInput>( CWSSERVERID__Parameter__, this );
-        for( i = 0; i < CWSSERVERID__Parameter__; i++ )
+        STATUSPOINTVALUE = new InOutArray<AnalogInput>( 10, this );
+        for( i = 0; i < 10; i++ )
         {
             STATUSPOINTVALUE[i+1] = new Crestron.Logos.SplusObjects.AnalogInput( STATUSPOINTVALUE__AnalogSerialInput__ + i, STATUSPOINTVALUE__AnalogSerialInput__, this );
             m_AnalogInputList.Add( STATUSPOINTVALUE__AnalogSerialInput__ + i, STATUSPOINTVALUE[i+1] );
@@ -116,14 +116,14 @@ namespace UserModule_ZENLETIX_CRESTFUL_ANALOG_STATUS
         CWSPATHSEGMENT = new Crestron.Logos.SplusObjects.StringParameter( CWSPATHSEGMENT__Parameter__, this );
         m_ParameterList.Add( CWSPATHSEGMENT__Parameter__, CWSPATHSEGMENT );
         
-        STATUSPOINTVALUENAME = new InOutArray<StringParameter>( CWSSERVERID__Parameter__, this );
-        for( i = 0; i < CWSSERVERID__Parameter__; i++ )
+        STATUSPOINTVALUENAME = new InOutArray<StringParameter>( 10, this );
+        for( i = 0; i < 10; i++ )
         {
             STATUSPOINTVALUENAME[i+1] = new StringParameter( STATUSPOINTVALUENAME__Parameter__ + i, STATUSPOINTVALUENAME__Parameter__, this );
             m_ParameterList.Add( STATUSPOINTVALUENAME__Parameter__ + i, STATUSPOINTVALUENAME[i+1] );
         }
         
-        for( uint j = 0; j < CWSSERVERID__Parameter__; j++ )
+        for( uint j = 0; j < 10; j++ )
             STATUSPOINTVALUE[j+1].OnAnalogChange.Add( new InputChangeHandlerWrapper( STATUSPOINTVALUE_OnChange_0, true ) );
         
         _SplusNVRAM.PopulateCustomAttributeList( true );

@@ -111,8 +111,8 @@ namespace UserModule_ZENLETIX_CRESTFUL_DIGITAL_CONTROL
     {
         _SplusNVRAM = new SplusNVRAM( this );
         
-        CONTROLPOINTTRIGGER = new InOutArray<DigitalOutput>( CWSSERVERID__Parameter__, this );
-        for( uint i = 0; i < CWSSERVERID__Parameter__; i++ )
+        CONTROLPOINTTRIGGER = new InOutArray<DigitalOutput>( 10, this );
+        for( uint i = 0; i < 10; i++ )
         {
             CONTROLPOINTTRIGGER[i+1] = new DigitalOutput( CONTROLPOINTTRIGGER__DigitalOutput__ + i, this );
             m_DigitalOutputList.Add( CONTROLPOINTTRIGGER__DigitalOutput__ + i, CONTROLPOINTTRIGGER[i+1] );
@@ -127,8 +127,8 @@ namespace UserModule_ZENLETIX_CRESTFUL_DIGITAL_CONTROL
         CONTROLPOINTNAME = new StringParameter( CONTROLPOINTNAME__Parameter__, this );
         m_ParameterList.Add( CONTROLPOINTNAME__Parameter__, CONTROLPOINTNAME );
         
-        CONTROLPOINTVALUE = new InOutArray<StringParameter>( CWSSERVERID__Parameter__, this );
-        for( uint i = 0; i < CWSSERVERID__Parameter__; i++ )
+        CONTROLPOINTVALUE = new InOutArray<StringParameter>( 10, this );
+        for( uint i = 0; i < 10; i++ )
         {
             CONTROLPOINTVALUE[i+1] = new StringParameter( CONTROLPOINTVALUE__Parameter__ + i, CONTROLPOINTVALUE__Parameter__, this );
             m_ParameterList.Add( CONTROLPOINTVALUE__Parameter__ + i, CONTROLPOINTVALUE[i+1] );

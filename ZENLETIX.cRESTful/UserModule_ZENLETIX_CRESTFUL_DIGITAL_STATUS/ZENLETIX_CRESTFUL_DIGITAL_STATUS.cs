@@ -179,7 +179,7 @@ public class __CMutex__ : CMutex
          STATUSPOINTVALUE  = new InOutArray<DigitalInput>( 10, this );
          for( uint i = 0; i < 10; i++ )
          {
-             STATUSPOINTVALUE[i+1] = new DigitalInput( i  , 0 , this );
+             STATUSPOINTVALUE[i+1] = new DigitalInput( STATUSPOINTVALUE__DigitalInput__ + i, STATUSPOINTVALUE__DigitalInput__, this );
              m_DigitalInputList.Add( STATUSPOINTVALUE__DigitalInput__ + i , STATUSPOINTVALUE[i+1] );
          }
          

@@ -92,9 +92,9 @@ namespace UserModule_ZENLETIX_CRESTFUL_SERIAL_CONTROL
 		{
 			_SplusNVRAM = new SplusNVRAM( this );
 			 
-			CONTROLPOINTCHANGE  = new InOutArray<StringOutput>( CWSSERVERID__Parameter__ , this );
+			CONTROLPOINTCHANGE  = new InOutArray<StringOutput>( 10, this );
 			
-			for( uint i = 0; i < CWSSERVERID__Parameter__; i++ )
+			for( uint i = 0; i < 10; i++ )
 			{
 				CONTROLPOINTCHANGE [i+1] = new Crestron.Logos.SplusObjects.StringOutput( CONTROLPOINTCHANGE__AnalogSerialOutput__ + i, this );
 				m_StringOutputList.Add( CONTROLPOINTCHANGE__AnalogSerialOutput__ + i, CONTROLPOINTCHANGE [i+1] );
@@ -106,9 +106,9 @@ namespace UserModule_ZENLETIX_CRESTFUL_SERIAL_CONTROL
 			CWSPATHSEGMENT = new StringParameter( CWSPATHSEGMENT__Parameter__, this );
 			m_ParameterList.Add( CWSPATHSEGMENT__Parameter__, CWSPATHSEGMENT );
 			
-			CONTROLPOINTNAME = new InOutArray<StringParameter>( CWSSERVERID__Parameter__, this );
+			CONTROLPOINTNAME = new InOutArray<StringParameter>( 10, this );
 			
-			for( uint i = 0; i < CWSSERVERID__Parameter__; i++ )
+			for( uint i = 0; i < 10; i++ )
 			{
 				CONTROLPOINTNAME [i+1] = new Crestron.Logos.SplusObjects.StringParameter( CONTROLPOINTNAME__Parameter__ + i, CONTROLPOINTNAME__Parameter__, this );
 				m_ParameterList.Add( CONTROLPOINTNAME__Parameter__ + i, CONTROLPOINTNAME [i+1] );

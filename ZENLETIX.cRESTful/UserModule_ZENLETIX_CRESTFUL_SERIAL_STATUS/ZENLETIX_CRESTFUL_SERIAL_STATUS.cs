@@ -221,8 +221,8 @@ namespace UserModule_ZENLETIX_CRESTFUL_SERIAL_STATUS
     {
         _SplusNVRAM = new SplusNVRAM( this );
         
-        STATUSPOINTVALUE = new Crestron.Logos.SplusObjects.InOutArray<Crestron.Logos.SplusObjects.StringInput>( CWSSERVERID__Parameter__, this );
-        for( uint i = 0; i < CWSSERVERID__Parameter__; i++ )
+        STATUSPOINTVALUE = new Crestron.Logos.SplusObjects.InOutArray<Crestron.Logos.SplusObjects.StringInput>( 10, this );
+        for( uint i = 0; i < 10; i++ )
         {
             STATUSPOINTVALUE[i+1] = new Crestron.Logos.SplusObjects.StringInput( STATUSPOINTVALUE__AnalogSerialInput__ + i, STATUSPOINTVALUE__AnalogSerialInput__, 255, this );
             m_StringInputList.Add( STATUSPOINTVALUE__AnalogSerialInput__ + i, STATUSPOINTVALUE[i+1] );
@@ -234,15 +234,15 @@ namespace UserModule_ZENLETIX_CRESTFUL_SERIAL_STATUS
         CWSPATHSEGMENT = new Crestron.Logos.SplusObjects.StringParameter( CWSPATHSEGMENT__Parameter__, this );
         m_ParameterList.Add( CWSPATHSEGMENT__Parameter__, CWSPATHSEGMENT );
         
-        STATUSPOINTVALUENAME = new Crestron.Logos.SplusObjects.InOutArray<Crestron.Logos.SplusObjects.StringParameter>( CWSSERVERID__Parameter__, this );
-        for( uint i = 0; i < CWSSERVERID__Parameter__; i++ )
+        STATUSPOINTVALUENAME = new Crestron.Logos.SplusObjects.InOutArray<Crestron.Logos.SplusObjects.StringParameter>( 10, this );
+        for( uint i = 0; i < 10; i++ )
         {
             STATUSPOINTVALUENAME[i+1] = new Crestron.Logos.SplusObjects.StringParameter( STATUSPOINTVALUENAME__Parameter__ + i, STATUSPOINTVALUENAME__Parameter__, this );
             m_ParameterList.Add( STATUSPOINTVALUENAME__Parameter__ + i, STATUSPOINTVALUENAME[i+1] );
         }
         
         
-        for( uint i = 0; i < CWSSERVERID__Parameter__; i++ )
+        for( uint i = 0; i < 10; i++ )
             STATUSPOINTVALUE[i+1].OnSerialChange.Add( new Crestron.Logos.SplusObjects.InputChangeHandlerWrapper( STATUSPOINTVALUE_OnChange_0, true ) );
             
         _SplusNVRAM.PopulateCustomAttributeList( true );
