@@ -234,22 +234,22 @@ namespace TallaVio.Server
 
                         context.Request.InputStream.Read(data, 0, data.Length);
 
-                        var rzQuery = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, object>>(Encoding.Default.GetString(data, 0, data.Length));
+                        var query = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, object>>(Encoding.Default.GetString(data, 0, data.Length));
 
-                        if (rzQuery != null)
+                        if (query != null)
                         {
 
-                            RegistrarUtil.ProcessControlPoint(this.ServerID, context.Request.RouteData.Route.Url, rzQuery);
+                            RegistrarUtil.ProcessControlPoint(this.ServerID, context.Request.RouteData.Route.Url, query);
 
                             myResponse.Success = true;
                             myResponse.ErrorMessage = String.Empty;
-                            myResponse.Payload = rzQuery;
+                            myResponse.Payload = query;
 
                             context.Response.Write(Newtonsoft.Json.JsonConvert.SerializeObject(myResponse), true);
                         }
                         else
                         {
-                            throw new Exception(String.Format("Payload is Invalid: {0}", rzQuery));
+                            throw new Exception(String.Format("Payload is Invalid: {0}", query));
                         }
                     }
                     else
