@@ -1,4 +1,4 @@
-// The example's sample program: one SIMPL program's worth of modules, all on server ID 1 (see ../shared/jobs.md).
+// The example's sample program: one SIMPL program's worth of modules, all on server ID 1.
 using System.Collections.Generic;
 using Crestron.Host;
 

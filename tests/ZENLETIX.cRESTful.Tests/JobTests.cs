@@ -2,7 +2,7 @@ using Xunit;
 
 namespace ZENLETIX.cRESTful.Tests
 {
-    // One test a job of ../shared/jobs.md, through the SIMPL+ modules as the sample program joins them.
+    // One test a job, through the SIMPL+ modules as the sample program joins them.
     [Collection("program")]
     public class JobTests
     {
@@ -14,7 +14,7 @@ namespace ZENLETIX.cRESTful.Tests
         }
 
         [Fact]
-        public void Job1_ServerRegistersCountsItsModulesAndTracesWhileDebugIsHigh()
+        public void ServerRegistersCountsItsModulesAndTracesWhileDebugIsHigh()
         {
             Assert.True(program.WaitFor(0, "server analog output 1 = 7"));
             Assert.True(program.WaitFor(0, "server2 analog output 1 = 1"));
@@ -31,7 +31,7 @@ namespace ZENLETIX.cRESTful.Tests
         }
 
         [Fact]
-        public void Job2_GetAllAnswersEveryStatusPointBySegment()
+        public void GetAllAnswersEveryStatusPointBySegment()
         {
             program.Program.SetInput("levels", 1, "40");
             program.Program.SetInput("levels", 2, "3");
@@ -47,7 +47,7 @@ namespace ZENLETIX.cRESTful.Tests
         }
 
         [Fact]
-        public void Job3_GetSegmentAnswersItsPointsAndNoneForAControlOnlySegment()
+        public void GetSegmentAnswersItsPointsAndNoneForAControlOnlySegment()
         {
             program.Program.SetInput("lights", 1, "0");
             program.Program.SetInput("lights", 2, "1");
@@ -57,7 +57,7 @@ namespace ZENLETIX.cRESTful.Tests
         }
 
         [Fact]
-        public void Job4_GetPointAnswersThatPointOnly()
+        public void GetPointAnswersThatPointOnly()
         {
             program.Program.SetInput("levels", 2, "12");
 
@@ -65,7 +65,7 @@ namespace ZENLETIX.cRESTful.Tests
         }
 
         [Fact]
-        public void Job5_AnalogStatusFollowsEveryChange()
+        public void AnalogStatusFollowsEveryChange()
         {
             program.Program.SetInput("levels", 1, "25");
             program.AssertPayload(@"{""volume"":25}", program.Answer("GET", "api/levels/volume"));
@@ -75,7 +75,7 @@ namespace ZENLETIX.cRESTful.Tests
         }
 
         [Fact]
-        public void Job6_DigitalStatusFollowsPushAndRelease()
+        public void DigitalStatusFollowsPushAndRelease()
         {
             program.Program.SetInput("lights", 2, "1");
             program.AssertPayload(@"{""occupied"":1}", program.Answer("GET", "api/lights/occupied"));
@@ -85,7 +85,7 @@ namespace ZENLETIX.cRESTful.Tests
         }
 
         [Fact]
-        public void Job7_SerialStatusFollowsEveryChange()
+        public void SerialStatusFollowsEveryChange()
         {
             program.Program.SetInput("display", 1, "Evening news");
 
@@ -93,7 +93,7 @@ namespace ZENLETIX.cRESTful.Tests
         }
 
         [Fact]
-        public void Job8_DigitalControlPulsesTheTriggerOfThePostedValue()
+        public void DigitalControlPulsesTheTriggerOfThePostedValue()
         {
             var mark = program.Mark();
             program.AssertPayload(@"{""power"":""off""}", program.Answer("POST", "api/lights", @"{""power"":""off""}"));
@@ -104,7 +104,7 @@ namespace ZENLETIX.cRESTful.Tests
         }
 
         [Fact]
-        public void Job9_SerialControlSetsTheOutputOfThePostedName()
+        public void SerialControlSetsTheOutputOfThePostedName()
         {
             var mark = program.Mark();
             program.AssertPayload(@"{""title"":""Hello""}", program.Answer("POST", "api/display", @"{""title"":""Hello""}"));
@@ -114,7 +114,7 @@ namespace ZENLETIX.cRESTful.Tests
         }
 
         [Fact]
-        public void Job10_AnalogControlRaisesTheValueAsUshort()
+        public void AnalogControlRaisesTheValueAsUshort()
         {
             lock (program.DimmerValues)
                 program.DimmerValues.Clear();

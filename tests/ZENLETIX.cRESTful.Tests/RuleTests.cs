@@ -4,7 +4,7 @@ using Xunit;
 
 namespace ZENLETIX.cRESTful.Tests
 {
-    // The error answers of job 11 and the rules that the jobs rest on.
+    // The error answers and the rules that the jobs rest on.
     [Collection("program")]
     public class RuleTests
     {
